@@ -152,7 +152,7 @@ namespace KactusServer
             pStError = "";
             if (texto.StartsWith("SELECT * FROM ") && Proveedores.ContainsKey(texto.Substring(14)))
             {
-                pDataOUT = Proveedores[texto.Substring(14)].ToArray();
+                pDataOUT = Proveedores[texto.Substring(14)].ToArray<object>();
                 return 0;
             }
             pDataOUT = new object[0];
