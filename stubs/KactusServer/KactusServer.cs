@@ -42,8 +42,9 @@ namespace KactusServer
         List<string> Proveedor(string nombre)
         {
             Ingreso();
-            if (!Proveedores.ContainsKey(nombre)) throw new FaultException("Proveedor desconocido: " + nombre);
-            return Proveedores[nombre];
+            List<string> filas;
+            if (!Proveedores.TryGetValue(nombre, out filas)) throw new FaultException("Proveedor desconocido: " + nombre);
+            return filas;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -150,9 +151,10 @@ namespace KactusServer
             Ingreso();
             string texto = (string)pDataIN[0];
             pStError = "";
-            if (texto.StartsWith("SELECT * FROM ") && Proveedores.ContainsKey(texto.Substring(14)))
+            List<string> filas;
+            if (texto.StartsWith("SELECT * FROM ") && Proveedores.TryGetValue(texto.Substring(14), out filas))
             {
-                pDataOUT = Proveedores[texto.Substring(14)].ToArray<object>();
+                pDataOUT = filas.ToArray<object>();
                 return 0;
             }
             pDataOUT = new object[0];
