@@ -46,9 +46,10 @@ public class KGnPoautTests : IDisposable
         Assert.Equal(0, errores);
     }
 
-    string Leer(string proveedor, out int recsOut)
+    string Leer(string proveedor)
     {
         object parametros = DBNull.Value;
+        int recsOut;
         object filas = kgn.AS_GetRecords(proveedor, -1, out recsOut, 0, null, ref parametros, ref owner);
         Assert.Equal("", parametros);
         return Encoding.UTF8.GetString((byte[])filas);
@@ -144,8 +145,7 @@ public class KGnPoautTests : IDisposable
     {
         Assert.Equal("Sesion sin ingreso", Assert.Throws<COMException>(() => kgn.AS_GetProviderNames()).Message);
         Ingresar("ana");
-        int recsOut;
-        Assert.Equal("Proveedor desconocido: dsNinguno", Assert.Throws<COMException>(() => Leer("dsNinguno", out recsOut)).Message);
+        Assert.Equal("Proveedor desconocido: dsNinguno", Assert.Throws<COMException>(() => Leer("dsNinguno")).Message);
     }
 
     [Fact]
@@ -155,8 +155,7 @@ public class KGnPoautTests : IDisposable
         Escribir("dsSesion", "1;Luis");
         host.Abort();
         host = KactusServicio.Abrir(puerto);
-        int recsOut;
-        Assert.Equal("1;Luis", Leer("dsSesion", out recsOut));
+        Assert.Equal("1;Luis", Leer("dsSesion"));
         object datosOut;
         kgn.Generic(new object[0], out datosOut);
         Assert.Equal("luis", ((object[])datosOut)[0]);
@@ -167,8 +166,7 @@ public class KGnPoautTests : IDisposable
     {
         Ingresar("ana");
         Escribir("dsNulo", "1;Ana\n2;Luis");
-        int recsOut;
-        Assert.Equal("1;Ana\n2;Luis", Leer("dsNulo", out recsOut));
+        Assert.Equal("1;Ana\n2;Luis", Leer("dsNulo"));
         Assert.Equal(2, kgn.AS_DataRequest("dsNulo", DBNull.Value));
         object datosOut;
         Assert.Equal(1, kgn.Generic(DBNull.Value, out datosOut));
