@@ -22,7 +22,7 @@ namespace KactusServer
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KactusServicio));
-            host.AddServiceEndpoint(typeof(IKGnPoautWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKGnPoautWCF");
+            host.AddServiceEndpoint(typeof(IKGnPoautWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/IKGnPoautWCF");
             host.Open();
             return host;
         }
