@@ -8,7 +8,7 @@ namespace KGnPoautBD
     [Guid("A1030AED-E53C-4A1A-B795-207AA1DE7E0F")]
     public interface  IKGnPoaut 
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();
