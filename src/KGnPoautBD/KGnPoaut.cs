@@ -306,9 +306,8 @@ namespace KGnPoautBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_data_inTEMP = (object[])p_data_in;
                 object[] p_data_outTEMP;
-                int P_Valor = com.ProgramLogin(p_data_inTEMP, out p_data_outTEMP, out p_txtError);
+                int P_Valor = com.ProgramLogin((object[])p_data_in, out p_data_outTEMP, out p_txtError);
                 p_data_out = p_data_outTEMP;
                 return P_Valor;
             }
@@ -424,9 +423,8 @@ namespace KGnPoautBD
         {
             try
             {
-                object[] pArrProgramaTemp = (object[])pArrPrograma;
                 object[] pDataOUTTemp;
-                com.BuscarPathProgramaArreglo(pArrProgramaTemp, pStParams, pStTipUsua, pStCodUsua, out pDataOUTTemp);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUTTemp);
                 pDataOUT = pDataOUTTemp;
             }
             catch (FaultException err)
@@ -451,9 +449,7 @@ namespace KGnPoautBD
         {
             try
             {
-                object[] pDataINTemp = (object[])pDataIN;
-                int P_Valor = com.GenerarRMT(pDataINTemp);
-                return P_Valor;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException err)
             {
@@ -477,8 +473,7 @@ namespace KGnPoautBD
         {
             try
             {
-                object[] pDataINTemp = (object[])pDataIN;
-                com.AsignaEmpresa(pDataINTemp);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException err)
             {
@@ -502,9 +497,8 @@ namespace KGnPoautBD
         {
             try
             {
-                object[] pDataINTemp = (object[])pDataIN;
                 object[] pDataOUTTemp;
-                int P_Valor = com.EjecutarSQL(pDataINTemp, out pDataOUTTemp, out pStError);
+                int P_Valor = com.EjecutarSQL((object[])pDataIN, out pDataOUTTemp, out pStError);
                 pDataOUT = pDataOUTTemp;
                 return P_Valor;
             }
@@ -515,18 +509,16 @@ namespace KGnPoautBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] pDataINTemp = (object[])pDataIN;
                 object[] pDataOUTTemp;
-                int P_Valor = com.EjecutarSQL(pDataINTemp, out pDataOUTTemp, out pStError);
+                int P_Valor = com.EjecutarSQL((object[])pDataIN, out pDataOUTTemp, out pStError);
                 pDataOUT = pDataOUTTemp;
                 return P_Valor;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] pDataINTemp = (object[])pDataIN;
                 object[] pDataOUTTemp;
-                int P_Valor = com.EjecutarSQL(pDataINTemp, out pDataOUTTemp, out pStError);
+                int P_Valor = com.EjecutarSQL((object[])pDataIN, out pDataOUTTemp, out pStError);
                 pDataOUT = pDataOUTTemp;
                 return P_Valor;
             }
@@ -552,7 +544,7 @@ namespace KGnPoautBD
                 }
                 else // Normal shutdown
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                }
             }
         }
